@@ -33,7 +33,7 @@ public class MainUI : MonoBehaviour
             btn.gameObject.SetActive(true);
             
             Text text = btn.transform.Find("Text").GetComponent<Text>();
-            YAction.FadeTo1(text);
+            YAction.FadeTo1(text, 1f);
         });
         
         YUtil.setClickCallback(

@@ -1,0 +1,7 @@
+public enum TorchState
+{
+    LightOff,
+    Lighting,
+    LightingEnd,
+    LightOn
+}
