@@ -10,16 +10,9 @@ public class StartRoom : MonoBehaviour
     private void Start()
     {
         state = (StartRoomState)PlayerPrefs.GetInt(Key_StartRoomState, (int)StartRoomState.NoTorch);
-        // 火把已被拿走：房间里不再显示，主角带着
+        // 火把已被拿走：房间里不再显示（主角带着，见Hero.Start）
         if (state != StartRoomState.NoTorch) {
-            Transform torch = transform.Find("torch");
-            if (torch != null) {
-                torch.gameObject.SetActive(false);
-            }
-            Hero hero = FindObjectOfType<Hero>();
-            if (hero != null) {
-                hero.TorchActive(true);
-            }
+            transform.Find("torch").gameObject.SetActive(false);
         }
     }
 

@@ -6,12 +6,10 @@ namespace Language
     // 一种语言的字符串表，读取 Resources/Language/<name>.txt 的 key=value 行
     public class LanguageInfo
     {
-        private string m_name;
         private Dictionary<string, string> m_strings = new Dictionary<string, string>();
 
         public LanguageInfo(string name)
         {
-            m_name = name;
             TextAsset asset = Resources.Load<TextAsset>("Language/" + name);
             if (asset == null) {
                 Debug.LogError("LanguageInfo not found: " + name);

@@ -9,6 +9,7 @@ namespace UnityEngine
 {
     static class InternalResolver
     {
+#pragma warning disable CA2255 // the stand-in hooks __Internal as soon as the engine assembly loads
         [ModuleInitializer]
         internal static void Init()
         {
