@@ -33,12 +33,12 @@ public class Room : MonoBehaviour
         }
     }
 
-    // 主角进入房间：设为当前房间，加载相连房间
+    // 主角进入房间：设为当前房间，加载相连房间（调试加载全部房间时保留所有房间）
     private void OnTriggerEnter2D(Collider2D other)
     {
         if (other.tag == "Player") {
             UserInfo.getIns().currentRoom = this;
-            if (Game.GetGame() != null) {
+            if (!Game.GetGame().isLoadAll) {
                 Game.GetGame().loadLinkRooms(this);
             }
         }
