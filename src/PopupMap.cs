@@ -59,6 +59,8 @@ public class PopupMap : Popup
             if(UserInfo.getIns().GetReelNum() > 0)
             {
                 UserInfo.getIns().ReelNumChange(-1);
+                // The scene reload reads the save again, so the spent scroll is saved first.
+                UserInfo.getIns().SaveData();
                 TeleportAction();
             }
             else
