@@ -55,5 +55,7 @@ public abstract class GameTest : IDisposable
     {
         Console.SetOut(stdout);
         Directory.Delete(SaveDir, true);
+        // The engine, like Unity, logs a script's exception and goes on: no test may leave one.
+        Assert.DoesNotContain("Error: System.", Log);
     }
 }

@@ -18,7 +18,6 @@ public class PopupTests : GameTest
     static void Pause(string b) { Tap("stop"); Click("PopupPause/Button_" + b); }
     static void Free() { Assert.True(YUtil.isHeroCanResponse); Assert.Equal(1, Time.timeScale); }
     static bool Home => Find("MainUI") != null;
-    void Ok() => Assert.DoesNotContain("Error:", Log);
 
     [Fact]
     public void HudFollowsTorchesOpensPopupsAndStopsMusic()
@@ -46,7 +45,6 @@ public class PopupTests : GameTest
         Assert.True(Home);
         Free();
         Assert.False(Audio[0].isPlaying);
-        Ok();
     }
 
     [Fact]
@@ -77,7 +75,6 @@ public class PopupTests : GameTest
         Assert.Equal(-1, PlayerPrefs.GetInt("Key_Torch", -1));
         Assert.True(Home);
         Free();
-        Ok();
     }
 
     [Fact]
@@ -102,7 +99,6 @@ public class PopupTests : GameTest
         Click("PopupHero/closeBtn");
         Assert.False(On("PopupHero"));
         Free();
-        Ok();
     }
 
     [Fact]
@@ -148,7 +144,6 @@ public class PopupTests : GameTest
         Assert.Equal(12, Find("Hero").transform.position.x, 3);
         Free();
         Assert.Equal(0, UserInfo.getIns().GetReelNum());
-        Ok();
     }
 
     [Fact]
@@ -176,7 +171,6 @@ public class PopupTests : GameTest
         Assert.True(Get<Toggle>("PopupOption/di1/Button_sound/Toggle").isOn);
         Click("PopupOption/di1/Button_sound");
         Assert.False(Audio[0].mute);
-        Ok();
     }
 
     [Fact]
@@ -189,7 +183,6 @@ public class PopupTests : GameTest
         for (int i = 1; i <= 10; i++)
             Assert.Equal(i == 1 || i == 3, Get<Image>("PopupPicture/Scroll View/Viewport/Content/bihua" + i).color != Color.black);
         Assert.Equal("已收集壁画：2/10", Text("PopupPicture/textProgress"));
-        Ok();
     }
 
     [Fact]
@@ -229,7 +222,6 @@ public class PopupTests : GameTest
         Assert.Equal(Str("Msg.ThanksTest"), Text("Toast_long/text"));
         Wait(25f);
         Assert.False(On("Toast_long"));
-        Ok();
     }
 
     [Fact]
@@ -246,6 +238,5 @@ public class PopupTests : GameTest
         Click("PopupGameOver/popup/Button_home");
         Wait(0.05f);
         Assert.True(Home);
-        Ok();
     }
 }
