@@ -16,18 +16,29 @@ public abstract class GameTest : IDisposable
 
     protected GameTest()
     {
-        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", SaveDir);
         Console.SetOut(log);
-        Engine.Reset();
-        typeof(UserInfo).GetField("m_userInfo", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        YUtil.isHeroCanResponse = true;
+        NewUserInfo();
         YUtil.isLeftClicked = YUtil.isRightClicked = YUtil.isJumpClicked = YUtil.isFromIAPSuccess = false;
         YUtil.teleportRoomId = 0;
         YUtil.isGameTest = true;
         YUtil.isIAPON = YUtil.isVideoAdsON = false;
         StandInStore.Paying = false;
+        Restart();
+    }
+
+    /// <summary>An app restart on the same save folder: the prefs read again from their file, the main menu loaded.</summary>
+    protected void Restart()
+    {
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", SaveDir + "/other");
+        PlayerPrefs.GetInt("");
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", SaveDir);
+        Engine.Reset();
+        YUtil.isHeroCanResponse = true;
         Host.Start();
     }
+
+    protected static void NewUserInfo() =>
+        typeof(UserInfo).GetField("m_userInfo", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 
     protected string Log => log.ToString();
     protected static void Cmd(string line) => Host.Command(line);

@@ -163,8 +163,7 @@ public class PopupTests : GameTest
         Assert.Contains("OpenURL " + Str("Info.Weibo"), Log);
         Assert.Contains("OpenURL " + Str("Info.Facebook"), Log);
         Assert.Contains("\"Key_MuteAudio\":1", File.ReadAllText(SaveDir + "/PlayerPrefs.json"));
-        Engine.Reset();
-        Host.Start();
+        Restart();
         StartGame();
         Assert.True(Audio[0].isPlaying && Audio[0].mute);
         Pause("option");

@@ -26,17 +26,6 @@ public class StartAndTorchTests : GameTest
         return Get<Game>("Game");
     }
 
-    // App restart on the same save folder: prefs read again from file, main menu loaded.
-    void Restart()
-    {
-        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", SaveDir + "/x");
-        PlayerPrefs.GetInt("");
-        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", SaveDir);
-        Engine.Reset();
-        YUtil.isHeroCanResponse = true;
-        Host.Start();
-    }
-
     void Starts(int room, float x)
     {
         Assert.EndsWith("startRoom=room" + room + " hp=3", Log.Split('\n').Last(l => l.Contains("Hero_Start_Game")).Trim());

@@ -26,7 +26,7 @@ public class SystemTests : GameTest
     }
     static UserInfo Reload()
     {
-        typeof(UserInfo).GetField("m_userInfo", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        NewUserInfo();
         UserInfo.getIns().LoadData();
         return UserInfo.getIns();
     }
