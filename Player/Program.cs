@@ -36,8 +36,9 @@ public static class Host
                 if (target == null) Console.WriteLine("not found: " + arg);
                 else Engine.Pointer(target, p[0]);
                 break;
-            case "pause": Engine.ApplicationPause(true); break;
-            case "resume": Engine.ApplicationPause(false); break;
+            // Going to the background and back, as a phone tells the app: focus and pause.
+            case "pause": Engine.ApplicationFocus(false); Engine.ApplicationPause(true); break;
+            case "resume": Engine.ApplicationPause(false); Engine.ApplicationFocus(true); break;
             default: Console.WriteLine("unknown command: " + line); break;
         }
     }

@@ -225,7 +225,6 @@ namespace UnityEngine
         }
         internal void AddChild(Transform c) { c.m_parent = this; children.Add(c); }
         public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
         // Finds inactive children too.
         public Transform Find(string n)

@@ -22,8 +22,7 @@ namespace UnityEngine.UI
     public class Button : MonoBehaviour, IPointerClickHandler
     {
         public UnityEvent onClick = new UnityEvent();
-        public bool interactable = true;
-        public void OnPointerClick(PointerEventData eventData) { if (interactable) onClick.Invoke(); }
+        public void OnPointerClick(PointerEventData eventData) => onClick.Invoke();
     }
 }
 
