@@ -114,24 +114,25 @@ public class Game : MonoBehaviour {
 
             // 把主角移到火把位置
             Transform torch = room.transform.Find("torch");
+            Vector3 pos = getHero().transform.position;
             if (torch != null)
             {
                 // The hero is placed 0.6 units below the torch. If there is no torch the hero is
-                // not moved and no start event is logged.
-                Vector3 pos = torch.position - new Vector3(0f, 0.6f, 0f);
-                // 第一个房间特殊处理，因为第一个房间没有火把做移动位置
-                if (roomId == 1)
-                {
-                    pos = room.transform.Find("startPoint").position;
-                }
-                getHero().transform.position = pos;
-
-                var param = new Dictionary<string, string>();
-                param["startSource"] = startSource.ToString();
-                param["startRoom"] = "room" + roomId;
-                param["hp"] = UserInfo.getIns().GetHP().ToString();
-                Umeng.Analytics.Event("Hero_Start_Game", param);
+                // not moved, but the start event is still logged.
+                pos = torch.position - new Vector3(0f, 0.6f, 0f);
             }
+            // 第一个房间特殊处理，因为第一个房间没有火把做移动位置
+            if (roomId == 1)
+            {
+                pos = room.transform.Find("startPoint").position;
+            }
+            getHero().transform.position = pos;
+
+            var param = new Dictionary<string, string>();
+            param["startSource"] = startSource.ToString();
+            param["startRoom"] = "room" + roomId;
+            param["hp"] = UserInfo.getIns().GetHP().ToString();
+            Umeng.Analytics.Event("Hero_Start_Game", param);
         }
     }
 

@@ -32,7 +32,8 @@ public class GameUI : MonoBehaviour
     {
         GameObject canvas = GameObject.Find("CanvasNode");
         Image img = canvas.transform.Find("UICanvas/image").GetComponent<Image>();
-        img.raycastTarget = false;
+        // 淡入期间遮罩挡住点击，结束后放开
+        img.raycastTarget = true;
         YAction.FadeTo0(img, 1f, () => {
             img.raycastTarget = false;
         });

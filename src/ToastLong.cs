@@ -30,6 +30,8 @@ public class ToastLong : MonoBehaviour
 		if (popupObj != null) {
 			Animator popupAnimator = popupObj.GetComponent<Animator>();
 			popupAnimator.Play("popMsg_long2");
+			// Play 后状态要等下一次动画更新才切换，先立即更新一次，取到的才是消失动画的时长
+			popupAnimator.Update(0f);
 			float time = popupAnimator.GetCurrentAnimatorStateInfo(0).length;
 			
 			// The sequence id is the toast object, so a later Show can cancel this delayed destroy

@@ -94,6 +94,11 @@ public class StartAndTorchTests : GameTest
         Saved(5);
         Restart(); StartGame();
         Starts(1, -3);
+        // A room with no torch object still places the hero (room 1: its start point) and logs the start.
+        var torch = Resources.Load<GameObject>("Prefabs/Rooms/room1").transform.Find("torch").gameObject;
+        torch.name = "lamp";
+        try { Restart(); StartGame(); Starts(1, -3); }
+        finally { torch.name = "torch"; }
     }
 
     [Fact]

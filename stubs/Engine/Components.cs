@@ -27,6 +27,8 @@ namespace UnityEngine
         public string state, trigger;
         public void SetTrigger(string name) => trigger = name;
         public void Play(string stateName) => state = stateName;
+        // Clips are art: one length from the layout, so evaluating the state changes nothing here.
+        public void Update(float deltaTime) { }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new(length);
     }
     public struct AnimatorStateInfo
