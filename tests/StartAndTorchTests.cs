@@ -97,7 +97,8 @@ public class StartAndTorchTests : GameTest
         // A room with no torch object still places the hero (room 1: its start point) and logs the start.
         var torch = Resources.Load<GameObject>("Prefabs/Rooms/room1").transform.Find("torch").gameObject;
         torch.name = "lamp";
-        try { Restart(); StartGame(); Starts(1, -3); }
+        int starts = Log.Split("Hero_Start_Game").Length;
+        try { Restart(); StartGame(); Starts(1, -3); Assert.Equal(starts + 1, Log.Split("Hero_Start_Game").Length); }
         finally { torch.name = "torch"; }
     }
 
